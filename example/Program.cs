@@ -16,7 +16,7 @@ namespace Example
         {
             Console.OutputEncoding = Encoding.UTF8;
             Console.InputEncoding = Encoding.UTF8;
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             var scene = Scene.Build();
             // The first frames, as the player shows the loaded scene, before any input.
             Engine.Run(0.1f);
@@ -37,7 +37,7 @@ namespace Example
 
         static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-        static GameObject Find(string path)
+        public static GameObject Find(string path)
         {
             var parts = path.Split('/', 2);
             var root = Engine.Roots.FirstOrDefault(g => g.name == parts[0]);
