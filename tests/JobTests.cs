@@ -32,12 +32,18 @@ public class JobTests
     }
 
     [Fact]
-    public void LogoutGoesBackToLogin()
+    public void LogoutGoesBackToLoginAndADayCrossedLoggedInCountsOnce()
     {
+        const string midnight = "2026-12-31 23:59:58", logout = "click Canvas/Start/ReturnButton\nwait 1\nscreen\n";
         var s = new Start();
-        s.Run(Start.Login + "click Canvas/Start/ReturnButton\nwait 1\nscreen\n");
+        s.Run(Start.Login, clock: midnight, later: logout);
         Assert.Contains("page Login", s.Screen());
         Assert.DoesNotContain("page Start", s.Screen());
+        Assert.Contains("\"continueLoginDaysCount\":2,\"lastLoginDate\":\"01/01/2027\"", s.Player);
+
+        s = new Start();
+        s.Run(Start.Login, clock: midnight, later: "wait 61\n");
+        Assert.Contains("\"continueLoginDaysCount\":2,\"lastLoginDate\":\"01/01/2027\"", s.Player);
     }
 
     [Fact]

@@ -25,9 +25,14 @@ public class Start
     /// <summary>Throws, each followed by a minute with the screen printed every second.</summary>
     public static string Rounds(int throws) => Repeat(Throw + Repeat("wait 1\nscreen\n", 60), throws);
 
-    public string Run(string commands, int seed = 7)
+    /// <summary>
+    /// Types the commands; with a clock (faketime's), the program runs at that time, and the later
+    /// commands are typed after four seconds of it.
+    /// </summary>
+    public string Run(string commands, int seed = 7, string clock = null, string later = "")
     {
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "example.dll"))
+        var example = Path.Combine(AppContext.BaseDirectory, "example.dll");
+        var start = new ProcessStartInfo(clock == null ? "dotnet" : "faketime", (clock == null ? "" : "-m -f \"@" + clock + "\" dotnet ") + example)
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
@@ -38,6 +43,9 @@ public class Start
         using var process = Process.Start(start);
         var stdin = new StreamWriter(process.StandardInput.BaseStream, new UTF8Encoding(false));
         stdin.Write(commands);
+        stdin.Flush();
+        if (clock != null) System.Threading.Thread.Sleep(4000);
+        stdin.Write(later);
         stdin.Close();
         output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();

@@ -140,11 +140,9 @@ namespace UnityEngine
     {
         readonly ContactPoint contact;
         public Transform transform { get; }
-        public Collider collider { get; }
 
         internal Collision(Collider collider, Vector3 point, Vector3 normal)
         {
-            this.collider = collider;
             transform = collider.transform;
             contact = new ContactPoint { point = point, normal = normal };
         }

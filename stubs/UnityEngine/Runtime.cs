@@ -13,9 +13,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float time { get; internal set; }
-        public static float realtimeSinceStartup => (float)Engine.realTime;
         public static int frameCount { get; internal set; }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
@@ -36,7 +33,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine("Log: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
