@@ -147,7 +147,8 @@ public class JobTests
         var aiming = s.Screens[0];
         Assert.Equal("text \"45°\"", s.At("Canvas/Game/AnglePanel/AngleText", aiming));
         Assert.Matches("path of [1-9]\\d* points", aiming);
-        Assert.Contains("score popup 1 at", s.output);
+        Assert.Matches("^score popup 1 at", s.Screens.First(x => x.Contains("score popup")).Split('\n').First(l => l.StartsWith("score popup")));
+        Assert.Contains("camera at (0.0, 7.0, ", s.output);
         Assert.Contains("Sound: JumpAudio", s.output);
         var board = s.LastBoard;
         Assert.All(Enumerable.Range(0, 5), i => Assert.Matches("text \"\\d+\"", s.At("Canvas/Game/Scoreboard/PlayerScore" + i, board)));
