@@ -229,11 +229,8 @@ namespace DG.Tweening
             }, k => target.eulerAngles = from + by * k);
         }
 
-        static float Delta(float from, float to)
-        {
-            float d = ((to - from) % 360f + 540f) % 360f - 180f;
-            return d;
-        }
+        // The shortest turn from one angle to another, as DOTween's default rotate mode takes.
+        static float Delta(float from, float to) => ((to - from) % 360f + 540f) % 360f - 180f;
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
