@@ -30,14 +30,17 @@ namespace Example
         {
             var g = new GameObject(name, typeof(RectTransform));
             g.transform.SetParent(parent, false);
-            if (stretch)
-            {
-                var r = (RectTransform)g.transform;
-                r.anchorMin = Vector2.zero;
-                r.anchorMax = new Vector2(1, 1);
-                r.sizeDelta = Vector2.zero;
-            }
+            if (stretch) Stretch(g);
             return g;
+        }
+
+        /// <summary>Makes the object cover its whole parent.</summary>
+        static void Stretch(GameObject g)
+        {
+            var r = (RectTransform)g.transform;
+            r.anchorMin = Vector2.zero;
+            r.anchorMax = new Vector2(1, 1);
+            r.sizeDelta = Vector2.zero;
         }
 
         static Text Label(string name, Transform parent, string text = "")
@@ -54,34 +57,14 @@ namespace Example
             return image;
         }
 
-        static Button Press(string name, Transform parent)
-        {
-            var g = Ui(name, parent);
-            g.AddComponent<Image>();
-            return g.AddComponent<Button>();
-        }
+        static Button Press(string name, Transform parent) => Picture(name, parent, null).gameObject.AddComponent<Button>();
 
-        static Toggle Switch(string name, Transform parent, string offSprite = null)
-        {
-            var g = Ui(name, parent);
-            var image = g.AddComponent<Image>();
-            if (offSprite != null) image.sprite = new Sprite(offSprite);
-            return g.AddComponent<Toggle>();
-        }
+        static Toggle Switch(string name, Transform parent, string offSprite) => Picture(name, parent, offSprite).gameObject.AddComponent<Toggle>();
 
-        static Slider Bar(string name, Transform parent)
-        {
-            var g = Ui(name, parent);
-            g.AddComponent<Image>();
-            return g.AddComponent<Slider>();
-        }
+        static Slider Bar(string name, Transform parent) => Picture(name, parent, null).gameObject.AddComponent<Slider>();
 
-        static T Page<T>(string name, Transform canvas) where T : PageControl
-        {
-            var g = Ui(name, canvas, true);
-            g.AddComponent<Image>();
-            return g.AddComponent<T>();
-        }
+        static T Page<T>(string name, Transform canvas) where T : PageControl =>
+            Picture(name, canvas, null, true).gameObject.AddComponent<T>();
 
         static GameObject Solid(string name, Transform parent, Vector3 position, Vector3 scale, bool trigger = false)
         {
@@ -129,10 +112,7 @@ namespace Example
         {
             var s = new Scene();
             var canvasG = s.Root("Canvas", typeof(RectTransform), typeof(Canvas), typeof(MainControl));
-            var canvasRect = (RectTransform)canvasG.transform;
-            canvasRect.anchorMin = Vector2.zero;
-            canvasRect.anchorMax = new Vector2(1, 1);
-            canvasRect.sizeDelta = Vector2.zero;
+            Stretch(canvasG);
             var canvas = canvasG.transform;
 
             var audio = s.Root("Audio").transform;
@@ -272,8 +252,7 @@ namespace Example
             countDown.countDownAudioSource = countDownAudio;
             game.countDownControl = countDown;
             game.angleText = Label("AngleText", Picture("AnglePanel", game.transform, "anglePanel").transform);
-            var dragArea = Ui("DragArea", game.transform, true);
-            dragArea.AddComponent<Image>();
+            var dragArea = Picture("DragArea", game.transform, null, true).gameObject;
             var drag = dragArea.AddComponent<DragAreaControl>();
             drag.canvas = canvasG.GetComponent<Canvas>();
             drag.startPointImageT = Picture("StartPointImage", dragArea.transform, "startPoint").transform;
