@@ -14,9 +14,7 @@ namespace UnityEngine
 
         const float bounciness = 0.7f, restSpeed = 1.2f, rollingDeceleration = 2.5f, contactSlop = 0.01f;
 
-        public static void Simulate(float step) => Step(step);
-
-        internal static void Step(float dt)
+        public static void Simulate(float dt)
         {
             var colliders = Live(BoxCollider.all);
             foreach (var body in Live(Rigidbody.all))
