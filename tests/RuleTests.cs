@@ -46,7 +46,7 @@ public class RuleTests
         var s = new Start();
         s.WritePlayer("\"continueLoginDaysCount\":3," + JobTests.Today(daysAgo));
         s.Run(Start.Login);
-        Assert.Contains("\"continueLoginDaysCount\":" + streak + ",\"lastLoginDate\":\"" + DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), s.Player);
+        Assert.Contains("\"continueLoginDaysCount\":" + streak + "," + JobTests.Today(), s.Player);
     }
 
     [Fact]
