@@ -60,6 +60,7 @@ public class GameControl : PageControl
     public AudioSource failureAudioSource;
 
     private State state;
+    private Coroutine playerCoroutine;
     private Coroutine matchPlayerCoroutine;
     private Coroutine gameCoroutine;
     public List<Texture> skinTexturesList = new List<Texture>();
@@ -96,7 +97,7 @@ public class GameControl : PageControl
         {
             if (isPlayer)
             {
-                StartCoroutine(PlayerCoroutine());
+                playerCoroutine = StartCoroutine(PlayerCoroutine());
             }
         });
         dragAreaControl.onDrag.AddListener((distance, angle) =>
@@ -188,6 +189,7 @@ public class GameControl : PageControl
                 }
                 else if (other.transform.name == "GroundOutFrame")
                 {
+                    SetPhysicsSimulationSpeed(1f);
                     if (isPlayer)
                     {
                         scoreboardControl.AppendScore(true, 0f);
@@ -263,6 +265,10 @@ public class GameControl : PageControl
             // Resets the time scale, because the page can be left during slow motion.
             SetPhysicsSimulationSpeed(1f);
             countDownControl.Hide();
+            if (playerCoroutine != null)
+            {
+                StopCoroutine(playerCoroutine);
+            }
             if (matchPlayerCoroutine != null)
             {
                 StopCoroutine(matchPlayerCoroutine);

@@ -82,6 +82,11 @@ public class RuleTests
         Assert.DoesNotContain("ball at (0.0, 0.5, -50.0)", s.Screen(2));
         Assert.Contains("page Start", s.Screen());
         Assert.Contains("ball at (0.0, 0.5, -50.0)", s.Screen());
+
+        // Left while aiming, the next game's throw is pushed once, as a first throw is.
+        s.Run(Start.ToGame + "press Canvas/Game/DragArea 540 900\ndrag Canvas/Game/DragArea -39 -222\nwait 0.5\nclick Canvas/Game/ReturnButton\nwait 1\n"
+            + "click Canvas/Start/StartButton\nwait 9\n" + Start.Throw + "wait 0.5\nscreen\n");
+        Assert.Contains("ball at (-0.0, 3.7, -45.6)", s.Screen());
     }
 
     [Fact]
