@@ -36,7 +36,13 @@ public class PageControl : MonoBehaviour
         });
 
         // 注册
-        pageControlsDic.Add(name, this);
+        pageControlsDic[name] = this;
+    }
+
+    void OnDisable()
+    {
+        // The fade tween is not auto-killed, so it is killed here; OnEnable makes a new one.
+        thisCanvasGroupFadeTweener.Kill();
     }
 
     /// <summary>

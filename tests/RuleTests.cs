@@ -161,6 +161,18 @@ public class RuleTests
     }
 
     [Fact]
+    public void APageEnabledAgainIsRegisteredAgain()
+    {
+        var page = result.Value.gameObject;
+        Assert.DoesNotContain("Error:", Printed(() =>
+        {
+            page.SetActive(false);
+            page.SetActive(true);
+        }));
+        Assert.Same(result.Value, result.Value.Get<ResultControl>("Result"));
+    }
+
+    [Fact]
     public void AFullScreenAdPlaysOnEverySecondResult()
     {
         var results = result.Value;
