@@ -136,10 +136,11 @@ public class StartControl : PageControl
     /// <param name="active">设置的值</param>
     public void SetGuides(bool active)
     {
-        // Acts only on a real change. The flag follows the new value, so turning the toggle off
-        // locks it again.
+        // Acts only on a real change. The flag is raised first, so the toggle handler lets the
+        // change through; it then follows the new value, so turning the toggle off locks it again.
         if (guidesToggle.isOn != active)
         {
+            isCanUseGuides = true;
             guidesToggle.isOn = active;
 
             isCanUseGuides = active; // 设置标志值使其一致
@@ -163,6 +164,7 @@ public class StartControl : PageControl
     {
         if (scoreX2Toggle.isOn != active)
         {
+            isCanUseScoreX2 = true;
             scoreX2Toggle.isOn = active;
 
             isCanUseScoreX2 = active; // 设置标志值使其一致

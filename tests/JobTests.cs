@@ -83,16 +83,21 @@ public class JobTests
     public void AHelperNotGrantedOpensTheRewardPopupAndTheVideoGrantsIt()
     {
         var s = new Start();
-        s.Run(Start.Login + "click Canvas/Start/GuidesToggle\nclick Canvas/Start/StartButton\nwait 9\nclick Canvas/Game/ReturnButton\nwait 1\n"
+        s.Run(Start.Login + "click Canvas/Start/GuidesToggle\nclick Canvas/Start/ScoreX2Toggle\nclick Canvas/Start/StartButton\nwait 9\nclick Canvas/Game/ReturnButton\nwait 1\n"
             + "click Canvas/Start/GuidesToggle\nwait 1\nscreen\nclick Canvas/RewardTips\nwait 1\nscreen\n"
-            + "click Canvas/Start/GuidesToggle\nwait 1\nclick Canvas/RewardTips/GetButton\nwait 1\nscreen\n");
-        Assert.Contains("page RewardTips", s.Screen(3));
-        Assert.Equal("toggle off, image GuidesOff", s.At("Canvas/Start/GuidesToggle", s.Screen(3)));
-        Assert.Equal("text \"获取辅助线\"", s.At("Canvas/RewardTips/GetButton/GetText", s.Screen(3)));
-        Assert.DoesNotContain("page RewardTips", s.Screen(2));
+            + "click Canvas/Start/GuidesToggle\nwait 1\nclick Canvas/RewardTips/GetButton\nwait 1\nscreen\n"
+            + "click Canvas/Start/ScoreX2Toggle\nwait 1\nclick Canvas/RewardTips/GetButton\nwait 1\nscreen\n");
+        Assert.Contains("page RewardTips", s.Screen(4));
+        Assert.Equal("toggle off, image GuidesOff", s.At("Canvas/Start/GuidesToggle", s.Screen(4)));
+        Assert.Equal("text \"获取辅助线\"", s.At("Canvas/RewardTips/GetButton/GetText", s.Screen(4)));
+        Assert.DoesNotContain("page RewardTips", s.Screen(3));
         Assert.Contains("Ad: rewarded video YOUR_REWARD_VIDEO_CODE_ID", s.output);
-        Assert.DoesNotContain("page RewardTips", s.Screen());
-        Assert.Equal("toggle on, image GuidesOn", s.At("Canvas/Start/GuidesToggle"));
+        Assert.DoesNotContain("page RewardTips", s.Screen(2));
+        Assert.Equal("toggle on, image GuidesOn", s.At("Canvas/Start/GuidesToggle", s.Screen(2)));
+        Assert.Equal("toggle on, image ScoreX2On", s.At("Canvas/Start/ScoreX2Toggle"));
+        // Each video grants its toggle once, with no detour through the reward popup.
+        var videos = s.output.Split("Ad: rewarded video");
+        Assert.Equal((1, 1), (Regex.Matches(videos[1], "GuidesClick").Count, Regex.Matches(videos[2], "ScoreX2Click").Count));
     }
 
     [Fact]
