@@ -4,14 +4,14 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>One test a job of shared/JOBS.md, through the start as a player drives it.</summary>
+/// <summary>One test for each thing the game offers, through the start as a player drives it.</summary>
 public class JobTests
 {
     public static string Today(int daysAgo = 0) =>
         "\"lastLoginDate\":\"" + DateTime.Today.AddDays(-daysAgo).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "\"";
 
     [Fact]
-    public void LoginMakesThePlayerRemembersTheNameAndShowsStart()
+    public void LoginRemembersThePlayerNameAndShowsStart()
     {
         var s = new Start();
         s.Run(Start.Login + "screen\n");
